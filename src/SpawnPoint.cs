@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// 用来标记角色出生点的占位物
+/// </summary>
+public class SpawnPoint : MonoBehaviour {
+}
