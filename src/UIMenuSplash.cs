@@ -81,7 +81,7 @@ public class UIMenuSplash : XUIControllerBase
         Close(0);
         MainMenuController.Current.OpenMenuTitle(1);
 
-        XAudioCenter.Current.PlayBGMusic("bgm_normal", fadeInAudio:0, bengin: 0, vollume:1);
+        XAudioCenter.Current.PlayBGMusic("bgm_normal", inTime:0, delay: 0, volume:1);
     }
 
     private void Update()

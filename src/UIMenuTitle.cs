@@ -130,7 +130,7 @@ public class UIMenuTitle : XUIControllerBase
         for (int i = 0; i < DataCenter.Current.playersList.Count; i++)
         {
             DataCenter.Current.playersList[i].type
-                = (i < count) ? GamePlayerDefine.GamePlayerType.HUMAN : GamePlayerDefine.GamePlayerType.AI;
+                = (i < count) ? GamePlayerDefine.GamePlayerType.Player : GamePlayerDefine.GamePlayerType.AI;
         }
     }
 

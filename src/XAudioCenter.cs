@@ -199,7 +199,7 @@ public sealed class XAudioCenter : MonoBehaviour {
 	}
 	
 	//播放一个指定的背景音乐
-	public void PlayBGMusic(string cid, float inTime, float outTime,  float delay = 0, float volume = 1) {
+	public void PlayBGMusic(string cid, float inTime = 0, float outTime = 0,  float delay = 0, float volume = 1) {
 		
 		// An empty id means fade to silence with no clip. It is not treated as a failed lookup.
 		AudioClip clip = cid==string.Empty ? null : soundList.Find(x=>x.id == cid).clip;
