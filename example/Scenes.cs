@@ -11,7 +11,11 @@ public static partial class Scenes
 
     public static void Register()
     {
+        // The project's layers: score crystals (spar) pass through cars and each other.
         Host.SetLayerName(8, "car");
+        Host.SetLayerName(9, "spar");
+        Physics.IgnoreLayerCollision(8, 9);
+        Physics.IgnoreLayerCollision(9, 9);
         Host.RegisterScene("level_menu", BuildMenu);
         Host.RegisterScene("level_loading", BuildLoading);
         Host.RegisterScene("Basics", BuildBasics);

@@ -20,7 +20,6 @@ namespace DG.Tweening
     {
         static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenDriver driver;
-        static int ticks;
         static bool safeMode = true;
         internal static bool muted;
 
@@ -79,15 +78,14 @@ namespace DG.Tweening
 
         internal static void Detach(Tween t) => tweens.Remove(t);
 
-        // One frame: tweens made before this update advance; those made during it wait for the next.
+        // One frame: tweens made in an earlier frame advance; those made in this one wait for the next.
         internal static void Step(DOTweenDriver caller, float dt)
         {
             if (caller != driver)
                 return;
-            ticks++;
             foreach (Tween t in tweens.ToArray())
             {
-                if (t.killed || t.bornTick >= ticks)
+                if (t.killed || t.bornTick >= Time.frameCount)
                     continue;
                 if (t.TargetGone)
                 {
@@ -106,7 +104,7 @@ namespace DG.Tweening
         static T Add<T>(T t) where T : Tween
         {
             EnsureDriver();
-            t.bornTick = ticks;
+            t.bornTick = Time.frameCount;
             tweens.Add(t);
             return t;
         }

@@ -52,12 +52,12 @@ namespace DG.Tweening
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)
             => F(t, () => t.localPosition.y, y => t.localPosition = With(t.localPosition, 1, y), endValue, duration);
 
-        // Euler angles go straight from the current ones to endValue (not the shortest way).
+        // Each euler angle turns from the current one toward endValue's, the shorter way round.
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration)
-            => V(t, () => t.eulerAngles, v => t.eulerAngles = v, endValue, duration);
+            => R(t, () => t.eulerAngles, v => t.eulerAngles = v, endValue, duration);
 
         public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration)
-            => V(t, () => t.localEulerAngles, v => t.localEulerAngles = v, endValue, duration);
+            => R(t, () => t.localEulerAngles, v => t.localEulerAngles = v, endValue, duration);
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
             => V(t, () => t.localScale, v => t.localScale = v, endValue, duration);
@@ -112,6 +112,17 @@ namespace DG.Tweening
 
         static Tweener V(object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
             => DOTween.To(getter, setter, endValue, duration).SetTarget(target);
+
+        static Tweener R(Transform t, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+            => DOTween.Make(getter, setter, endValue, duration, (a, b, k) => a + Turn(b - a) * k, (a, b) => a + b).SetTarget(t);
+
+        static Vector3 Turn(Vector3 v) => new Vector3(Turn(v.x), Turn(v.y), Turn(v.z));
+
+        static float Turn(float angle)
+        {
+            angle %= 360f;
+            return angle > 180f ? angle - 360f : angle < -180f ? angle + 360f : angle;
+        }
 
         static Vector3 With(Vector3 v, int axis, float value)
         {

@@ -525,12 +525,14 @@ namespace UnityEngine
             {
                 return;
             }
-            Walk(go.transform, now);
+            Walk(go.transform, now, true);
         }
 
-        static void Walk(Transform t, bool now)
+        // The object whose activity flipped is walked even when it was the one switched off; below
+        // it, objects that are inactive themselves keep their state.
+        static void Walk(Transform t, bool now, bool top = false)
         {
-            if (!t.gameObject.active)
+            if (!top && !t.gameObject.active)
             {
                 return;
             }

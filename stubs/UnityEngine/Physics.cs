@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: simple physics (bodies, sphere and box colliders, contacts).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -148,6 +147,14 @@ namespace UnityEngine
         /// <summary>One fixed step; the engine calls it after the FixedUpdate messages.</summary>
         public static void Simulate(float step)
         {
+            bodies.Clear();
+            colliders.Clear();
+            shapes.Clear();
+            contacts.Clear();
+            deepest.Clear();
+            triggers.Clear();
+            touchingNow.Clear();
+            insideNow.Clear();
             Gather();
             foreach (Rigidbody body in bodies)
             {
@@ -168,15 +175,7 @@ namespace UnityEngine
                 SendTrigger(i, j);
             }
             (touching, touchingNow) = (touchingNow, touching);
-            touchingNow.Clear();
             (inside, insideNow) = (insideNow, inside);
-            insideNow.Clear();
-            bodies.Clear();
-            colliders.Clear();
-            shapes.Clear();
-            contacts.Clear();
-            deepest.Clear();
-            triggers.Clear();
         }
 
         // The bodies and enabled colliders of the objects active in live scenes.
@@ -275,6 +274,24 @@ namespace UnityEngine
         }
 
         // Every pair of colliders of two sides: trigger overlaps, and the deepest touch per side pair.
+        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+
+        /// <summary>The project's layer collision matrix: colliders on these layers pass through each other.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            foreach (var pair in new[] { (layer1, layer2), (layer2, layer1) })
+            {
+                if (ignore)
+                {
+                    ignored.Add(pair);
+                }
+                else
+                {
+                    ignored.Remove(pair);
+                }
+            }
+        }
+
         static void Detect()
         {
             for (int i = 0; i < shapes.Count; i++)
@@ -283,7 +300,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < shapes.Count; j++)
                 {
                     Shape b = shapes[j];
-                    if (((object)a.body == null && (object)b.body == null) || a.side == b.side)
+                    if (((object)a.body == null && (object)b.body == null) || a.side == b.side
+                        || ignored.Contains((a.collider.gameObject.layer, b.collider.gameObject.layer)))
                     {
                         continue;
                     }
