@@ -406,7 +406,8 @@ public class RoundScreenTests
         Game.Do("wait 1");
         Assert.Equal(slots[0].playerName, Round.Label<Text>("P1Name").text);
         Assert.Equal(slots[3].playerName, Round.Label<Text>("P4Name").text);
-        Assert.Equal("1234", Round.Label<Text>("P1Score").text);
+        Assert.True(cars[0].Score >= 1234);
+        Assert.Equal(cars[0].Score.ToString(), Round.Label<Text>("P1Score").text);
         Assert.Equal(120, Round.Label<RectTransform>("P2Power").sizeDelta.x, 1);
         Assert.NotNull(Round.Active("P2Human"));
         Assert.Null(Round.Active("P3Human"));

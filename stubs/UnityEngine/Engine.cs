@@ -18,16 +18,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
 
-        public static float unscaledDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
-        public static float fixedDeltaTime
-        {
-            get { return Engine.FixedStep; }
-        }
-
         public static float time
         {
             get { return (float)timeAsDouble; }

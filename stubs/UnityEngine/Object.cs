@@ -225,11 +225,6 @@ namespace UnityEngine
             Engine.ActiveChanged(this, was);
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -483,10 +478,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines()
-        {
-            Engine.coroutines.RemoveAll(c => c.owner == this);
-        }
     }
 
     public class YieldInstruction
@@ -523,12 +514,6 @@ namespace UnityEngine
         {
             get { return localPos; }
             set { localPos = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; }
         }
 
         public Vector3 localScale
@@ -618,11 +603,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return children[index];
-        }
-
-        public Transform Find(string childName)
-        {
-            return children.Find(c => c.name == childName);
         }
 
         public IEnumerator GetEnumerator()

@@ -165,11 +165,6 @@ namespace UnityEngine
             Values[key] = "s" + value;
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
@@ -214,11 +209,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key)
         {
             return down.Contains(key);
-        }
-
-        public static bool anyKey
-        {
-            get { return held.Count > 0; }
         }
 
         public static bool anyKeyDown
@@ -296,9 +286,5 @@ namespace UnityEngine
             return Array.IndexOf(names, layerName);
         }
 
-        public static string LayerToName(int layer)
-        {
-            return names[layer] ?? string.Empty;
-        }
     }
 }

@@ -74,11 +74,6 @@ namespace UnityEngine
             pixels[y * width + x] = color;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[y * width + x];
-        }
-
         public void Apply()
         {
         }
@@ -391,11 +386,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
         }
 
         /// <summary>Binds a call as a scene would.</summary>
