@@ -18,7 +18,7 @@ public static partial class Scenes
         Build.Add<XFpsStat>(Build.Object("XFpsStat"), "notDestroy", true, "show", true);
         Build.Add<XEvalForWeb>(Build.Object("XEvalForWeb"),
             "evalInit", new[] { EvalItem("init", "console.log('init')") },
-            "evalList", new[] { EvalItem("share", "console.log('share')"), EvalItem("more", "window.open('http://www.4399.com')") });
+            "evalList", new[] { EvalItem("share", "console.log('share')"), EvalItem("more", "console.log('more')") });
 
         RectTransform canvas = Build.Canvas("Canvas");
         Build.Add<XWatermarkFor4399>(Build.Object("XWatermarkFor4399"),
