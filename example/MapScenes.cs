@@ -13,8 +13,6 @@ public static partial class Scenes
 
     static void BuildMap(int map)
     {
-        Host.SetLayerName(SparLayer, "spar");
-
         // The arena: a floor whose top is at y = 0 and four walls around 20 x 20. The walls are
         // thick and reach below the floor and high above it, so that a hard-rammed car is pushed
         // back out of the inner face and a thrown crystal cannot fly over.
@@ -186,26 +184,17 @@ public static partial class Scenes
             trigger.isTrigger = true;
             trigger.center = new Vector3(0, 0.6f, 0);
             trigger.radius = 0.6f;
-            T pickup = Build.Add<T>(root, "mainHolder", Build.Object("main", root.transform, new Vector3(0, 0.6f, 0)).transform,
+            Build.Fill(Build.Add<T>(root, "mainHolder", Build.Object("main", root.transform, new Vector3(0, 0.6f, 0)).transform,
                 "haloHolder", Build.Object("halo", root.transform).transform,
-                "pickParticle", MapParticles("pickParticle", root.transform, false, 1));
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                Build.Set(pickup, (string)fields[i], fields[i + 1]);
-            }
+                "pickParticle", MapParticles("pickParticle", root.transform, false, 1)), fields);
             return root;
         }).GetComponent<T>();
-    }
-
-    static RectTransform MapRect(Component c)
-    {
-        return (RectTransform)c.transform;
     }
 
     /// <summary>A button named after the handler it calls, with an optional caption.</summary>
     static RectTransform MapButton(string method, Transform parent, float x, float y, string caption = null)
     {
-        RectTransform button = MapRect(Build.Image(method, parent, x, y));
+        RectTransform button = Build.Rect(Build.Image(method, parent, x, y));
         if (caption != null)
         {
             Build.Label(method + "Label", button, caption);
@@ -258,7 +247,7 @@ public static partial class Scenes
             RectTransform holder = Build.UI("Indicator" + (i + 1), root);
             Image mark = Build.Image("Marker" + (i + 1), holder);
             Build.Label("P" + (i + 1) + "Marker", mark.transform, "P" + (i + 1));
-            markers[i] = Build.Add<UIItemPlayerIndicator>(holder.gameObject, "anchor", MapRect(mark), "color", mark);
+            markers[i] = Build.Add<UIItemPlayerIndicator>(holder.gameObject, "anchor", Build.Rect(mark), "color", mark);
         }
 
         return Build.Add<UIMenuGame>(root.gameObject,
@@ -276,10 +265,10 @@ public static partial class Scenes
         RectTransform bar = Build.UI(p + "PowerBar", row, 0, -35);
         bar.sizeDelta = new Vector2(120, 10);
         Image fill = Build.Image(p + "Power", bar);
-        MapRect(fill).sizeDelta = new Vector2(120, 10);
+        Build.Rect(fill).sizeDelta = new Vector2(120, 10);
         return Build.Add<UIItemGamePlayerInfo>(row.gameObject,
             "labelName", Build.Label(p + "Name", row, "", 0, 20), "labelScore", Build.Label(p + "Score", row, "0", 0, -5),
-            "barRect", bar, "barIndicator", MapRect(fill), "barColor", fill,
+            "barRect", bar, "barIndicator", Build.Rect(fill), "barColor", fill,
             "typePlayer", MapIcon(p + "Human", row), "typeAI", MapIcon(p + "AI", row));
     }
 
@@ -290,9 +279,9 @@ public static partial class Scenes
         RectTransform stickHolder = Build.UI("JoystickHolder", Build.UI("JoystickAnchor", root, -480, -200));
         RectTransform pad = Build.UI("Joystick", stickHolder);
         pad.sizeDelta = new Vector2(200, 200);
-        XUI.XJoyStick stick = Build.Add<XUI.XJoyStick>(pad.gameObject, "touchPad", pad, "stick", MapRect(Build.Image("Stick", pad)));
+        XUI.XJoyStick stick = Build.Add<XUI.XJoyStick>(pad.gameObject, "touchPad", pad, "stick", Build.Rect(Build.Image("Stick", pad)));
         RectTransform rushHolder = Build.UI("RushHolder", Build.UI("RushAnchor", root, 480, -200));
-        RectTransform rush = MapRect(Build.Image("RushButton", rushHolder));
+        RectTransform rush = Build.Rect(Build.Image("RushButton", rushHolder));
         UIMenuTouchCtl menu = Build.Add<UIMenuTouchCtl>(root.gameObject,
             "useTouchCtl", TouchControls, "joystickHolder", stickHolder, "btnRushHolder", rushHolder, "stick", stick);
         var press = new UnityEvent();
@@ -304,12 +293,12 @@ public static partial class Scenes
     static UIMenuPrepare PrepareMenu(RectTransform canvas)
     {
         RectTransform root = Build.UI("UIMenuPrepare", canvas);
-        RectTransform bg = MapRect(Build.Image("PrepareBg", root));
+        RectTransform bg = Build.Rect(Build.Image("PrepareBg", root));
         string[] counts = { "3", "2", "1", "GO" };
         var counters = new RectTransform[4];
         for (int i = 0; i < 4; i++)
         {
-            counters[i] = MapRect(Build.Label("Count" + counts[i], bg, counts[i]));
+            counters[i] = Build.Rect(Build.Label("Count" + counts[i], bg, counts[i]));
         }
         return Build.Add<UIMenuPrepare>(root.gameObject, "bgHolder", bg, "counterImgs", counters);
     }

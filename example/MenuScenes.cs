@@ -39,12 +39,12 @@ public static partial class Scenes
         RectTransform titleHolder = Build.UI("titleHolder", title);
         Text titleLabel = Build.Label("titleLabel", titleHolder, "Bumper Cars Party", 0, 250);
         Build.Add<XLocalizeText>(titleLabel.gameObject, "textDefault", "Bumper Cars Party", "textLocalization", new List<XLocalizeText.XLocalizeDataString> {
-            MenuEntry<XLocalizeText.XLocalizeDataString>("language", SystemLanguage.English, "text", "Bumper Cars Party"),
-            MenuEntry<XLocalizeText.XLocalizeDataString>("language", SystemLanguage.ChineseSimplified, "text", "碰碰车大乱斗")
+            Build.Fill(new XLocalizeText.XLocalizeDataString(), "language", SystemLanguage.English, "text", "Bumper Cars Party"),
+            Build.Fill(new XLocalizeText.XLocalizeDataString(), "language", SystemLanguage.ChineseSimplified, "text", "碰碰车大乱斗")
         });
         Image logo = Build.Image("logo", titleHolder, 0, 170);
         Build.Add<XLocalizeSprite>(logo.gameObject, "spriteDefault", Build.Sprite("logo_en"), "spriteLocalization", new List<XLocalizeSprite.XLocalizeDataSprite> {
-            MenuEntry<XLocalizeSprite.XLocalizeDataSprite>("language", SystemLanguage.ChineseSimplified, "sprite", Build.Sprite("logo_cn"))
+            Build.Fill(new XLocalizeSprite.XLocalizeDataSprite(), "language", SystemLanguage.ChineseSimplified, "sprite", Build.Sprite("logo_cn"))
         });
         RectTransform signature = Build.UI("signaturePHolder", title);
         Build.Label("signature", signature, "Made with Unity", 0, -330);
@@ -180,8 +180,8 @@ public static partial class Scenes
         RectTransform loading = Build.UI("LoadingController", canvas);
         RectTransform content = Build.UI("contentHolder", loading);
         Build.Label("loadingTitle", content, "Loading", 0, 60);
-        MenuRect(Build.Image("barBackground", content)).sizeDelta = new Vector2(600, 20);
-        RectTransform bar = MenuRect(Build.Image("barIndicator", content));
+        Build.Rect(Build.Image("barBackground", content)).sizeDelta = new Vector2(600, 20);
+        RectTransform bar = Build.Rect(Build.Image("barIndicator", content));
         bar.sizeDelta = new Vector2(600, 20);
         Build.Add<LoadingController>(loading.gameObject, "contentHolder", content,
             "labelPregress", Build.Label("labelProgress", content, "0%", 0, -40), "barIndicator", bar);
@@ -218,11 +218,6 @@ public static partial class Scenes
         return cube.transform;
     }
 
-    static RectTransform MenuRect(Component c)
-    {
-        return (RectTransform)c.transform;
-    }
-
     /// <summary>A button named after the handler that it calls; its caption is its own Text.</summary>
     static RectTransform MenuButton(string method, Transform parent, float x, float y, string caption)
     {
@@ -230,7 +225,7 @@ public static partial class Scenes
         {
             return Build.UI(method, parent, x, y);
         }
-        return MenuRect(Build.Label(method, parent, caption, x, y));
+        return Build.Rect(Build.Label(method, parent, caption, x, y));
     }
 
     /// <summary>A holder that the menu slides, with a button in it (none when method is null).</summary>
@@ -252,20 +247,9 @@ public static partial class Scenes
         return icon;
     }
 
-    /// <summary>A serializable data entry with its private fields filled.</summary>
-    static T MenuEntry<T>(params object[] fieldsAndValues) where T : new()
-    {
-        var entry = new T();
-        for (int i = 0; i < fieldsAndValues.Length; i += 2)
-        {
-            Build.Set(entry, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
-        }
-        return entry;
-    }
-
     static XEvalDataItem EvalItem(string id, string script)
     {
-        return MenuEntry<XEvalDataItem>("id", id, "eval", script);
+        return Build.Fill(new XEvalDataItem(), "id", id, "eval", script);
     }
 
     /// <summary>A display car: CarPlayer disabled (no Rigidbody), turning, four drivers.</summary>
