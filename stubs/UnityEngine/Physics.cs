@@ -99,7 +99,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; internal set; }
         public Collider collider { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public GameObject gameObject { get { return (object)rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
     }
 
     /// <summary>
