@@ -644,7 +644,7 @@ namespace UnityEngine
         /// Copies an object with its hierarchy as Unity does: new scripts, then serialized fields,
         /// references inside the copy pointing at the copies; then Awake and OnEnable.
         /// </summary>
-        internal static Object Clone(Object original, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -655,11 +655,8 @@ namespace UnityEngine
             {
                 copy = CloneTree(source, null, map, pairs);
                 copy.name = source.name + "(Clone)";
-                if (placed)
-                {
-                    copy.transform.localPos = position;
-                    copy.transform.localRot = rotation;
-                }
+                copy.transform.localPos = position;
+                copy.transform.localRot = rotation;
                 foreach ((Component from, Component to) in pairs)
                 {
                     CopyFields(from, to, map);

@@ -526,84 +526,25 @@ namespace UnityEngine
 
     public struct Rect
     {
-        private float m_X;
-        private float m_Y;
-        private float m_Width;
-        private float m_Height;
-
         public Rect(float x, float y, float width, float height)
         {
-            m_X = x;
-            m_Y = y;
-            m_Width = width;
-            m_Height = height;
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
         }
 
-        public float x
-        {
-            get { return m_X; }
-            set { m_X = value; }
-        }
+        public float x { get; set; }
 
-        public float y
-        {
-            get { return m_Y; }
-            set { m_Y = value; }
-        }
+        public float y { get; set; }
 
-        public float width
-        {
-            get { return m_Width; }
-            set { m_Width = value; }
-        }
+        public float width { get; set; }
 
-        public float height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2(m_X, m_Y); }
-            set { m_X = value.x; m_Y = value.y; }
-        }
+        public float height { get; set; }
 
         public Vector2 size
         {
-            get { return new Vector2(m_Width, m_Height); }
-            set { m_Width = value.x; m_Height = value.y; }
-        }
-
-        // Setting a min edge keeps the opposite edge in place, as in Unity.
-        public float xMin
-        {
-            get { return m_X; }
-            set { float oldXMax = xMax; m_X = value; m_Width = oldXMax - m_X; }
-        }
-
-        public float yMin
-        {
-            get { return m_Y; }
-            set { float oldYMax = yMax; m_Y = value; m_Height = oldYMax - m_Y; }
-        }
-
-        public float xMax
-        {
-            get { return m_X + m_Width; }
-            set { m_Width = value - m_X; }
-        }
-
-        public float yMax
-        {
-            get { return m_Y + m_Height; }
-            set { m_Height = value - m_Y; }
-        }
-
-        /// <summary>True when point is inside; min edges inclusive, max edges exclusive (as Unity).</summary>
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+            get { return new Vector2(width, height); }
         }
     }
 

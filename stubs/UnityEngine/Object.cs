@@ -76,24 +76,9 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Clone(original, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.Clone(original, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Engine.Clone(original, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Engine.Clone(original, true, position, rotation);
+            return (T)Engine.Clone(original, position, rotation);
         }
 
         /// <summary>
