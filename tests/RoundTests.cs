@@ -351,7 +351,7 @@ public class RoundTests
         CarBase car = Round.Play()[0];
         PickupAhead<PickupPower>(car);
         Game.Do("wait 0.5");
-        Transform fx = car.transform.Cast<Transform>().First(t => t.name == "PowerFx");
+        Transform fx = car.GetComponentsInChildren<Transform>(true).First(t => t.name == "PowerFx");
         int rushing = 0;
         for (int i = 0; i < 20; i++)
         {
@@ -860,7 +860,7 @@ public class RoundRuleTests
     {
         Countdown();
         PickupSpawnController spawner = Game.Find<PickupSpawnController>();
-        Transform[] points = spawner.transform.Cast<Transform>().ToArray();
+        Transform[] points = Enumerable.Range(0, spawner.transform.childCount).Select(spawner.transform.GetChild).ToArray();
         GameObject prefab = Round.Prefab<PickupGrow>().gameObject;
         GameObject[] near = points.Select(p => XGameObjectPool.Current.GrabFromPool(prefab, p.position + new Vector3(1.45f, 0, 0))).ToArray();
         for (int i = 0; i < 10; i++)

@@ -11,8 +11,8 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LogBehaviour { ErrorsOnly }
+    public enum LoopType { Restart, Yoyo }
     // Unset (and any name without a curve here) falls back to OutQuad.
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, OutQuad, InQuint, InBack, OutBack, InElastic, OutElastic }
 

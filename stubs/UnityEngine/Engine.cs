@@ -18,11 +18,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
 
-        public static float time
-        {
-            get { return (float)timeAsDouble; }
-        }
-
         public static int frameCount { get; internal set; }
 
         public static float realtimeSinceStartup

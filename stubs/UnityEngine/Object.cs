@@ -52,11 +52,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return o != null;
-        }
-
         public override bool Equals(object other)
         {
             if (other == null)
@@ -143,10 +138,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>
         /// A Transform-derived type among the components (RectTransform) becomes the transform.
         /// </summary>
@@ -179,11 +170,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return trans; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -361,16 +347,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return go.GetComponents<T>();
-        }
-
         public T GetComponentInParent<T>()
         {
             return go.GetComponentInParent<T>();
@@ -384,11 +360,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return go.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            go.SendMessage(methodName, value, options);
         }
 
         // What the engine's own components do when they are enabled, disabled or destroyed.
@@ -487,7 +458,7 @@ namespace UnityEngine
         internal int resumeFrame;
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 localPos = Vector3.zero;
         internal Quaternion localRot = Quaternion.identity;
@@ -546,11 +517,6 @@ namespace UnityEngine
             get { return rotation * Vector3.right; }
         }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localRot * Vector3.Scale(localScl, point) + localPos;
@@ -572,7 +538,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentT; }
-            set { SetParent(value, true); }
         }
 
         public Transform root
@@ -588,16 +553,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return children[index];
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
-        }
-
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -635,11 +590,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 

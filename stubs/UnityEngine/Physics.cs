@@ -24,11 +24,6 @@ namespace UnityEngine
             this.force += force;
         }
 
-        public void AddForce(float x, float y, float z)
-        {
-            force += new Vector3(x, y, z);
-        }
-
         public void AddRelativeForce(Vector3 force)
         {
             this.force += transform.rotation * force;
@@ -53,7 +48,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
 
         /// <summary>The nearest Rigidbody at or above the collider.</summary>
         public Rigidbody attachedRigidbody
@@ -82,7 +76,6 @@ namespace UnityEngine
     /// <summary>An axis-aligned box: the transform's rotation is ignored, its scale is not.</summary>
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
     }
 
@@ -90,7 +83,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     public sealed class Collision
@@ -177,7 +169,7 @@ namespace UnityEngine
             (inside, insideNow) = (insideNow, inside);
         }
 
-        // The bodies and enabled colliders of the objects active in live scenes.
+        // The bodies and colliders of the objects active in live scenes.
         static void Gather()
         {
             foreach (GameObject go in Engine.objects)
@@ -197,7 +189,7 @@ namespace UnityEngine
                         body.index = bodies.Count;
                         bodies.Add(body);
                     }
-                    else if (c is Collider col && col.enabled && (col is SphereCollider || col is BoxCollider))
+                    else if (c is Collider col && (col is SphereCollider || col is BoxCollider))
                     {
                         colliders.Add(col);
                     }
@@ -260,7 +252,7 @@ namespace UnityEngine
                 {
                     var box = (BoxCollider)c;
                     shape.box = true;
-                    shape.centre = t.TransformPoint(box.center);
+                    shape.centre = t.position;
                     shape.half = new Vector3(Mathf.Abs(box.size.x * scale.x), Mathf.Abs(box.size.y * scale.y), Mathf.Abs(box.size.z * scale.z)) * 0.5f;
                 }
                 shapes.Add(shape);
@@ -528,7 +520,7 @@ namespace UnityEngine
                 impulse = impulse,
                 rigidbody = other.body,
                 collider = other.collider,
-                contacts = new[] { new ContactPoint { point = point, thisCollider = self.collider, otherCollider = other.collider } }
+                contacts = new[] { new ContactPoint { point = point, thisCollider = self.collider } }
             };
             go.SendMessage(message, collision, SendMessageOptions.DontRequireReceiver);
         }

@@ -115,7 +115,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         bool instanced;
 
@@ -146,7 +145,6 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public sealed class ParticleSystem : Component
@@ -173,7 +171,6 @@ namespace UnityEngine
 
         public float time
         {
-            get { return playing ? (float)((Time.timeAsDouble - started) % duration) : 0; }
             set { started = Time.timeAsDouble - value; }
         }
 
@@ -208,11 +205,9 @@ namespace UnityEngine
     /// <summary>A named blank placeholder.</summary>
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name };
         }
     }
 
@@ -288,15 +283,12 @@ namespace UnityEngine
     public enum DepthTextureMode
     {
         None = 0,
-        Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4
+        Depth = 1
     }
 
-    /// <summary>A perspective camera on a 1280x720 screen.</summary>
+    /// <summary>A perspective camera, 60 degrees high, on a 1280x720 screen.</summary>
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView = 60;
         public DepthTextureMode depthTextureMode;
 
         /// <summary>The first active camera tagged MainCamera.</summary>
@@ -318,7 +310,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float focal = 360f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float focal = 360f / Mathf.Tan(30 * Mathf.Deg2Rad);
             float z = Mathf.Abs(p.z) < 1e-5f ? 1e-5f : p.z;
             return new Vector3(640 + p.x / z * focal, 360 + p.y / z * focal, p.z);
         }
@@ -326,9 +318,7 @@ namespace UnityEngine
 
     public enum ScaleMode
     {
-        StretchToFill = 0,
-        ScaleAndCrop = 1,
-        ScaleToFit = 2
+        StretchToFill = 0
     }
 
     /// <summary>Immediate-mode GUI: labels are kept for the screen print of the frame.</summary>
