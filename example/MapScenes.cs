@@ -174,7 +174,7 @@ public static partial class Scenes
         }).GetComponent<T>();
     }
 
-    /// <summary>A pickup prefab: trigger sphere, main and halo holders, and its pick particle.</summary>
+    /// <summary>A pickup prefab: trigger sphere, main holder with a model, halo holder, and its pick particle.</summary>
     static T MapPickup<T>(string name, params object[] fields) where T : PickupBase
     {
         return Build.Prefab(() =>
@@ -184,7 +184,9 @@ public static partial class Scenes
             trigger.isTrigger = true;
             trigger.center = new Vector3(0, 0.6f, 0);
             trigger.radius = 0.6f;
-            Build.Fill(Build.Add<T>(root, "mainHolder", Build.Object("main", root.transform, new Vector3(0, 0.6f, 0)).transform,
+            GameObject main = Build.Object("main", root.transform, new Vector3(0, 0.6f, 0));
+            main.AddComponent<MeshRenderer>();
+            Build.Fill(Build.Add<T>(root, "mainHolder", main.transform,
                 "haloHolder", Build.Object("halo", root.transform).transform,
                 "pickParticle", MapParticles("pickParticle", root.transform, false, 1)), fields);
             return root;

@@ -90,7 +90,8 @@ public class Shell
 
     /// <summary>
     /// Calls a public handler as a UI button bound to it would: a RectTransform parameter gets the
-    /// button (the object named after the method, else the component's own).
+    /// button (the object named after the method, else the component's own). A button that a tap
+    /// can't reach refuses the click.
     /// </summary>
     static void Click(string target, string arg)
     {
@@ -110,6 +111,18 @@ public class Shell
             throw new ArgumentException("no active " + type.Name);
         }
         string method = target.Substring(dot + 1);
+        Transform button = null;
+        foreach (RectTransform r in component.GetComponentsInChildren<RectTransform>(true))
+        {
+            if (r.name == method)
+            {
+                button = r;
+            }
+        }
+        if (button != null && !Host.Reachable(button.gameObject))
+        {
+            throw new ArgumentException(method + " can't be reached");
+        }
         MethodInfo m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public);
         ParameterInfo[] ps = m.GetParameters();
         object[] values = new object[ps.Length];
@@ -118,14 +131,6 @@ public class Shell
             Type p = ps[0].ParameterType;
             if (p == typeof(RectTransform))
             {
-                Transform button = null;
-                foreach (RectTransform r in component.GetComponentsInChildren<RectTransform>(true))
-                {
-                    if (r.name == method)
-                    {
-                        button = r;
-                    }
-                }
                 values[0] = button ?? component.transform;
             }
             else

@@ -129,6 +129,13 @@ public class MenuTests
         Assert.False(MenuSteps.Shows("text iconFxSoundOnLabel: on"));
 
         RectTransform panel = GameObject.Find("panelHolder").GetComponent<RectTransform>();
+        // Folded, the fold catcher's CanvasGroup takes no taps; unfolded, it folds the panel.
+        Game.Do("click UIMenuSettings.OnTapFold");
+        Assert.Contains("? click UIMenuSettings.OnTapFold: ", Game.Output);
+        Game.Do("click UIMenuSettings.OnTapHelp", "wait 1");
+        Assert.Equal(300, panel.anchoredPosition.x, 1);
+        Game.Do("click UIMenuSettings.OnTapFold", "wait 1");
+        Assert.Equal(0, panel.anchoredPosition.x, 1);
         Game.Do("click UIMenuSettings.OnTapHelp", "wait 1");
         Assert.Equal(300, panel.anchoredPosition.x, 1);
         Game.Do("click UIMenuSettings.OnTapHelp", "wait 1");
@@ -152,6 +159,10 @@ public class MenuTests
             Assert.Equal(DataCenter.Current.playersList[i].PlayerDriver, Game.Get<CarBase>(showers[i], "currentCar").Driver);
         }
 
+        // Slot 1 is human: its difficulty button is hidden, so a tap can't reach it.
+        Game.Do("click UIMenuPlayers.OnTapDifficultyP1");
+        Assert.Contains("? click UIMenuPlayers.OnTapDifficultyP1: ", Game.Output);
+        Assert.DoesNotContain("sound snd_buttonSmall", Game.Output);
         Game.Do("click UIMenuPlayers.OnTapDifficultyP3", "wait 1");
         Assert.Equal(AIData.AIDifficulty.normal, DataCenter.Current.playersList[2].aiDifficulty);
         Assert.True(MenuSteps.Shows("text normalP3: Normal"));
@@ -361,6 +372,7 @@ public class MenuPartsTests
         Assert.Equal(2, a.position.y, 1);
         Assert.Equal(0, b.position.x, 1);
         Assert.Equal(2, b.position.y, 1);
+        Assert.Contains("model cubeA (-4.00, 2.00, 0.00) heading 0", Host.Screen());
         Game.Do("wait 1");
         Assert.Equal(-2, a.position.x, 1);
         Assert.Equal(0, a.position.y, 1);
@@ -381,6 +393,7 @@ public class MenuPartsTests
         Game.Do("wait 1");
         Assert.Equal(0.2f, cube.localScale.y, 1);
         Assert.Equal(4, cube.position.x, 1);
+        Assert.Contains("model Cube (4.00, 2.00, 0.00) heading 135 scale (1.00, 0.20, 1.00)", Host.Screen());
     }
 
     [Fact]

@@ -179,6 +179,7 @@ public class RoundTests
         Game.Do("hold A", "wait 0.3");
         Assert.Equal(-2.8f, Round.Body(car).angularVelocity.y, 2);
         Assert.True(car.transform.eulerAngles.y > 300);
+        Assert.Contains(Host.Screen(), l => l.StartsWith("model CarPlayer0(Clone)/model (") && l.EndsWith(" heading " + car.transform.eulerAngles.y.ToString("F0")));
         Game.Do("release A", "hold D", "wait 0.6");
         Assert.Equal(2.8f, Round.Body(car).angularVelocity.y, 2);
         Assert.InRange(car.transform.eulerAngles.y, 5, 60);
@@ -335,11 +336,14 @@ public class RoundTests
     {
         CarBase car = Round.Play()[0];
         PickupAhead<PickupGrow>(car);
+        Assert.Contains(Host.Screen(), l => l.StartsWith("model PickupGrow/main (0.00, 0.60, -3.00)"));
         Game.Do("wait 1.5");
         Assert.Equal(2, car.transform.localScale.y, 3);
+        Assert.Contains(Host.Screen(), l => l.StartsWith("model CarPlayer0(Clone)/model (") && l.EndsWith(" scale (2.00, 2.00, 2.00)"));
         Assert.Equal(2, Round.Body(car).mass);
         Game.Do("wait 6.5");
         Assert.Equal(2, car.transform.localScale.y, 3);
+        Assert.DoesNotContain(Host.Screen(), l => l.StartsWith("model PickupGrow"));
         Game.Do("wait 1");
         Assert.Equal(1, car.transform.localScale.y, 3);
         Assert.Equal(1, Round.Body(car).mass);

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine.EventSystems;
@@ -73,6 +74,10 @@ namespace UnityEngine
         /// </summary>
         public static void Pointer(GameObject target, PointerAction action, Vector2 offset)
         {
+            if (!Reachable(target))
+            {
+                throw new ArgumentException(target.name + " can't be reached");
+            }
             Vector3 centre = target.transform.position;
             var data = new PointerEventData { position = new Vector2(centre.x, centre.y) + offset };
             for (Transform t = target.transform; (object)t != null; t = t.parentT)
@@ -108,8 +113,25 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// What the screen shows, a line each: visible texts, the last frame's GUI labels and the
-        /// physics bodies with their positions.
+        /// Whether a tap can reach the object: it is active, and no CanvasGroup on it or above it
+        /// blocks raycasts or is not interactable.
+        /// </summary>
+        public static bool Reachable(GameObject target)
+        {
+            for (Transform t = target.transform; (object)t != null; t = t.parentT)
+            {
+                CanvasGroup group = t.gameObject.GetComponent<CanvasGroup>();
+                if (group != null && (!group.blocksRaycasts || !group.interactable))
+                {
+                    return false;
+                }
+            }
+            return target.activeInHierarchy;
+        }
+
+        /// <summary>
+        /// What the screen shows, a line each: visible texts, the last frame's GUI labels and each
+        /// model drawn (a MeshRenderer on an active object) with its position, heading and scale.
         /// </summary>
         public static List<string> Screen()
         {
@@ -125,9 +147,17 @@ namespace UnityEngine
             {
                 lines.Add("gui " + label);
             }
-            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            foreach (MeshRenderer model in Object.FindObjectsOfType<MeshRenderer>())
             {
-                lines.Add("body " + body.name + " " + body.transform.position);
+                Transform t = model.transform;
+                string name = model.name;
+                for (Transform p = t.parentT; (object)p != null; p = p.parentT)
+                {
+                    name = p.name + "/" + name;
+                }
+                Vector3 scale = t.lossyScale;
+                lines.Add("model " + name + " " + t.position + " heading " + t.eulerAngles.y.ToString("F0", CultureInfo.InvariantCulture)
+                    + ((scale - Vector3.one).sqrMagnitude > 1e-6f ? " scale " + scale : ""));
             }
             return lines;
         }
