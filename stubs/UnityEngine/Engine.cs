@@ -118,15 +118,21 @@ namespace UnityEngine
         /// </summary>
         public static bool Reachable(GameObject target)
         {
-            for (Transform t = target.transform; (object)t != null; t = t.parentT)
+            return target.activeInHierarchy && !AnyGroup(target.transform, g => !g.blocksRaycasts || !g.interactable);
+        }
+
+        /// <summary>Whether a CanvasGroup on the object or above it passes the test.</summary>
+        static bool AnyGroup(Transform t, Func<CanvasGroup, bool> test)
+        {
+            for (; (object)t != null; t = t.parentT)
             {
                 CanvasGroup group = t.gameObject.GetComponent<CanvasGroup>();
-                if (group != null && (!group.blocksRaycasts || !group.interactable))
+                if (group != null && test(group))
                 {
-                    return false;
+                    return true;
                 }
             }
-            return target.activeInHierarchy;
+            return false;
         }
 
         /// <summary>
@@ -170,15 +176,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            for (Transform t = text.transform; (object)t != null; t = t.parentT)
-            {
-                CanvasGroup group = t.gameObject.GetComponent<CanvasGroup>();
-                if (group != null && group.alpha <= 0)
-                {
-                    return false;
-                }
-            }
-            return true;
+            return !AnyGroup(text.transform, g => g.alpha <= 0);
         }
 
         /// <summary>
