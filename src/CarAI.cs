@@ -90,7 +90,7 @@ public class CarAI : CarBase
 
 		// Steers only when poorly aimed (cosine under 0.85, about 32 degrees) and a per-frame roll
 		// passes, so a low RateTurning corrects lazily.
-		if( Mathf.Abs(offset) < 0.85f && UnityEngine.Random.value < 0.15f * aiConfig.RateTurning )
+		if( offset < 0.85f && UnityEngine.Random.value < 0.15f * aiConfig.RateTurning )
 		{
 			// 太偏了，稍微修一下
 			Turning = (bias > 0) ? TurningState.right : TurningState.left;
@@ -99,11 +99,11 @@ public class CarAI : CarBase
 		{
 			Turning = TurningState.mid;
 			// 足够对准了，尝试冲撞
-			if( Mathf.Abs(offset) > 0.96f *  aiConfig.ThresholdMustRush )
+			if( offset > 0.96f *  aiConfig.ThresholdMustRush )
 			{
 				StartRushing();
 			}
-			else if( Mathf.Abs(offset) > 0.9f * aiConfig.ThresholdTryRush && UnityEngine.Random.value < 0.035f * aiConfig.RateRush )
+			else if( offset > 0.9f * aiConfig.ThresholdTryRush && UnityEngine.Random.value < 0.035f * aiConfig.RateRush )
 			{
 				StartRushing();
 			}
@@ -251,7 +251,7 @@ public class CarAI : CarBase
 
 			if( avaliable.Count > 0 )
 			{
-				return avaliable[UnityEngine.Random.Range(0, avaliable.Count-1)];
+				return avaliable[UnityEngine.Random.Range(0, avaliable.Count)];
 			}
 		}
 
@@ -296,8 +296,11 @@ public class CarAI : CarBase
 		if( all.Length <= 0 )
 			return null;
 
-		// Can pick this car itself; the int overload excludes the upper bound.
-		int rnd = UnityEngine.Random.Range(0, all.Length );
+		// Any car but this one; the int overload excludes the upper bound, and this car's draw
+		// goes to the last one.
+		int rnd = UnityEngine.Random.Range(0, all.Length - 1 );
+		if( all[rnd] == this )
+			rnd = all.Length - 1;
 		
 		return all[rnd];
 

@@ -559,7 +559,7 @@ public abstract class CarBase : MonoBehaviour
 				int c = ds >= 500?500:ds;
 				ds-=500;
 				
-				var spar = XGameObjectPool.Current.GrabFromPool( sparPrefab.gameObject , point , new Quaternion() ).GetComponent<Spar>();
+				var spar = XGameObjectPool.Current.GrabFromPool( sparPrefab.gameObject , point , Quaternion.identity ).GetComponent<Spar>();
 				spar.Owner = this;
 				spar.Score = c;
 
@@ -635,7 +635,7 @@ public abstract class CarBase : MonoBehaviour
 			return;
 
 		fxHitAvoidTimer = TIME_GAP_FOR_FX_HIT;
-		var go = XGameObjectPool.Current.GrabFromPool( FxHitPrefab.gameObject , point , new Quaternion() );
+		var go = XGameObjectPool.Current.GrabFromPool( FxHitPrefab.gameObject , point , Quaternion.identity );
 		// Scale grows from 0.3; mag 1 gives 1.0.
 		float scale = 0.3f + mag * MUST_MAG_FOR_FX_HIT;
 		go.transform.localScale = new Vector3( scale , scale , scale );

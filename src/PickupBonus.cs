@@ -52,7 +52,7 @@ public class PickupBonus : PickupBase {
         while (ds > 0) {
             int ds_ = ds >= 500 ? 500 : ds;
             ds -= 500;
-            var go = XGameObjectPool.Current.GrabFromPool(sparPrefab.gameObject, position, new Quaternion());
+            var go = XGameObjectPool.Current.GrabFromPool(sparPrefab.gameObject, position, Quaternion.identity);
             Spar spar = go.GetComponent<Spar>();
             spar.Owner = target;
             spar.Score = ds_;

@@ -34,7 +34,7 @@ public class PickupPower : PickupBase {
         // Completes any running tweens targeted at the car, including an earlier power sequence,
         // so its boost ends and its effect is returned to the pool before the new one begins.
         car.DOComplete(true);
-        var fx = XGameObjectPool.Current.GrabFromPool(powerFx_prefab, new Vector3(), new Quaternion());
+        var fx = XGameObjectPool.Current.GrabFromPool(powerFx_prefab, new Vector3(), Quaternion.identity);
         fx.SetActive(true);
         fx.transform.SetParent(car.transform, false);
         fx.transform.localScale = new Vector3(1, 1, 1);

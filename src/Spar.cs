@@ -25,17 +25,16 @@ public class Spar : MonoBehaviour {
         set {
             owner = value;
 
-            // The first spar for a car stores its instance material on the car; later spars reuse
-            // that one shared material and set its color to the car color.
+            // The first spar for a car stores its instance material on the car; every spar uses
+            // that one shared material, set to the car color.
             if (value != null) {
                 // 设置正确的颜色
                 var mrs = GetComponentsInChildren<MeshRenderer>(true);
                 foreach (var mr in mrs) {
                     if (value.SparMaterial == null) {
                         value.SparMaterial = mr.material;
-                    } else {
-                        mr.material.color = value.CarColor;
                     }
+                    value.SparMaterial.color = value.CarColor;
                     mr.material = value.SparMaterial;
                 }
             }

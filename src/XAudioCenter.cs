@@ -219,9 +219,13 @@ public sealed class XAudioCenter : MonoBehaviour {
 		if(outTime <0 )
 			outTime = 0;
 		
+		// A music switch still running is killed, so two never fade and swap clips at once. It
+		// targets the music source, so delayed effect sounds are kept.
+		audioBgMusic.DOKill();
+		
 		Sequence seq = DOTween.Sequence()
 						.SetUpdate(true)
-						.SetTarget(this);
+						.SetTarget(audioBgMusic);
 		
 		if(delay > 0) {
 			seq.AppendInterval(delay);

@@ -10,7 +10,7 @@ public class XEvalForWeb : MonoBehaviour
     //using this will be dangerous
     //这个是类强烈保证单例模式
     private static XEvalForWeb current = null;
-    public XEvalForWeb Current
+    public static XEvalForWeb Current
     {
         get { return current; }
     }

@@ -26,7 +26,7 @@ public sealed class XGameObjectPool {
 		DestroyToPool(target, target.name);
 	}
 	
-	public GameObject GrabFromPool (GameObject candidate, Vector3 pos = default(Vector3), Quaternion rot = default(Quaternion)) {
+	public GameObject GrabFromPool (GameObject candidate, Vector3 pos = default(Vector3), Quaternion? rot = null) {
 		if(candidate == null)
 			return null;
 		
@@ -34,11 +34,11 @@ public sealed class XGameObjectPool {
 		
 		if(ret == null) {
 			
-			ret = GameObject.Instantiate(candidate, pos, rot) as GameObject;
+			ret = GameObject.Instantiate(candidate, pos, rot ?? Quaternion.identity) as GameObject;
 		} else {
 			Transform retTran = ret.transform as Transform;
 			retTran.position = pos;
-			retTran.rotation = rot;
+			retTran.rotation = rot ?? Quaternion.identity;
 		}
 		
 		// The name is reset to the candidate's, so Instantiate's "(Clone)" suffix does not create

@@ -6,7 +6,7 @@ public class XLoadingBase : MonoBehaviour {
 	
 	/// <summary>
 	/// Static, so it survives the switch into the loading scene. If LeadToScene gets an empty name,
-	/// the previous value is kept.
+	/// the previous value is kept, or the current scene is named when there is none.
 	/// </summary>
 	private static string nextSceneName = string.Empty;
 	
@@ -57,6 +57,9 @@ public class XLoadingBase : MonoBehaviour {
 		if(toSceneName.Length > 0) {
 			
 			nextSceneName = toSceneName;
+		} else if(nextSceneName.Length == 0) {
+			
+			nextSceneName = SceneManager.GetActiveScene().name;
 		}
 		
 		SceneManager.LoadScene(loadingSceneName);

@@ -43,6 +43,11 @@ public sealed class XLocalizeFile : MonoBehaviour
             return;
         }
 
+        // Chinese is folded into ChineseSimplified, as XLocalizeBase folds the current language.
+        if (language == SystemLanguage.Chinese)
+        {
+            language = SystemLanguage.ChineseSimplified;
+        }
         int lan = (int)language;
         // With clear false, lines from a second file for the same language merge into the existing
         // table, and later keys overwrite earlier ones.

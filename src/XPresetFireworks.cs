@@ -57,9 +57,12 @@ public sealed class XPresetFireworks : MonoBehaviour {
 		particle.time = 0;
 		particle.loop = true;
 
-		// A pending delayed start is dropped, so only the latest Play call's delay applies.
+		// A pending delayed start and the running bang sounds are dropped, so only the latest Play
+		// call's delay applies and the sounds never play in duplicate.
 		if(IsInvoking("WillPlay"))
 			CancelInvoke("WillPlay");
+		if(IsInvoking("SeqPlaySfx"))
+			CancelInvoke("SeqPlaySfx");
 
 		if(delay>0) {
 
@@ -92,6 +95,9 @@ public sealed class XPresetFireworks : MonoBehaviour {
 
 		particle.loop = false;
 
+		// A delayed start that has not begun yet is dropped too.
+		if(IsInvoking("WillPlay"))
+			CancelInvoke("WillPlay");
 		if(IsInvoking("SeqPlaySfx"))
 			CancelInvoke("SeqPlaySfx");
 	}

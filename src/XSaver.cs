@@ -385,9 +385,9 @@ public class XSaverDataItem
         valueStr = v.ToString();
         parsedDouble = v;
         parsedFloat = Convert.ToSingle(v);
-        // Convert.ToInt32 rounds half to even (2.5 becomes 2) and throws OverflowException outside
-        // the int range.
-        parsedInt = Convert.ToInt32(v);
+        // Convert.ToInt32 rounds half to even (2.5 becomes 2); outside the int range, or for NaN,
+        // there is no int, as for text that int.TryParse refuses.
+        parsedInt = (v >= int.MinValue - 0.5 && v < int.MaxValue + 0.5) ? Convert.ToInt32(v) : (int?)null;
     }
 
     /// <summary>

@@ -480,5 +480,10 @@ public class MenuPartsTests
         Assert.Equal(0.6f, music.volume, 1);
         Game.Do("wait 0.6");
         Assert.Equal(0.2f, music.volume, 2);
+
+        XAudioCenter.Current.PlayBGMusic("bgm_over", 1, 1);
+        XAudioCenter.Current.PlayBGMusic("bgm_normal", 0.5f, 0.5f);
+        Game.Do("wait 2.5");
+        Assert.Equal(("bgm_normal", 1f), (music.clip.name, music.volume));
     }
 }

@@ -519,6 +519,14 @@ public class RoundScreenTests
         }
         Assert.Null(cars[0].transform.parent);
         Assert.True(Game.Get<ParticleSystem>(Game.Find<XPresetFireworks>(), "particle").isPlaying);
+
+        XPresetFireworks.Current.Stop();
+        Game.Do("wait 3");
+        int heard = Game.Output.Length;
+        XPresetFireworks.Current.Play(1);
+        XPresetFireworks.Current.Stop();
+        Game.Do("wait 2");
+        Assert.DoesNotContain("snd_fireworks", Game.Output.Substring(heard));
     }
 
     [Fact]
@@ -758,6 +766,7 @@ public class RoundRuleTests
         CarBase car = Countdown()[0];
         Round.Call(car, "OnSpawnSpars", new Vector3(0, 1, 0), 0.6f, 1240);
         Assert.Equal(new[] { 240, 500, 500 }, Round.Spars(car).Select(s => s.Score).OrderBy(x => x));
+        Assert.All(Round.Spars(car), s => Assert.Equal(car.CarColor, s.GetComponent<MeshRenderer>().material.color));
     }
 
     [Fact]
@@ -795,6 +804,26 @@ public class RoundRuleTests
         cars[3].AddScore(900);
         UnityEngine.Random.InitState(1);
         Assert.Same(cars[3], Round.Call(cars[2], "FindTargetHighScore"));
+    }
+
+    [Fact]
+    public void AiTurnsTowardATargetBehindItInsteadOfBoostingAway()
+    {
+        CarBase[] cars = Countdown();
+        CarAI ai = (CarAI)cars[2];
+        Round.Place(ai, 0, 0, 0);
+        Round.Place(cars[0], 0, -5, 0);
+        Build.Set(ai, "target", cars[0]);
+        ai.Power = 1.5f;
+        UnityEngine.Random.InitState(1);
+        bool turned = false;
+        for (int i = 0; i < 200 && !ai.Rushing; i++)
+        {
+            Round.Call(ai, "UpdateAI", 0.001f);
+            turned |= ai.Turning != CarBase.TurningState.mid;
+        }
+        Assert.False(ai.Rushing);
+        Assert.True(turned);
     }
 
     [Fact]

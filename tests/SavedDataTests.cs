@@ -32,6 +32,8 @@ public class SavedDataTests
         var tampered = new Saver();
         Assert.Equal(string.Empty, tampered.LoadString("name"));
         Assert.Equal(0, tampered.LoadInt("coins"));
+        tampered.Save("coins", 3e9);
+        Assert.Equal(3e9, new Saver().LoadDouble("coins"));
     }
 
     [Fact]
@@ -40,12 +42,14 @@ public class SavedDataTests
         Game.Reset();
         XLocalizeFile.Init(SystemLanguage.English, new TextAsset("@hello\nHello\n@bye\nBye\n@\nignored"), true);
         XLocalizeFile.Init(SystemLanguage.ChineseSimplified, new TextAsset("@hello\n你好\n@bye\n// later"), true);
+        XLocalizeFile.Init(SystemLanguage.Chinese, new TextAsset("@only\n仅此"));
         XLocalizeBase.ChangeLanguage(SystemLanguage.Chinese);
 
         Assert.Equal(SystemLanguage.ChineseSimplified, XLocalizeBase.CurrentLanguage);
         Assert.Equal("你好", XLocalizeFile.LoadData("hello"));
         Assert.Equal("Bye", XLocalizeFile.LoadData("bye"));
         Assert.Equal(string.Empty, XLocalizeFile.LoadData("missing"));
+        Assert.Equal("仅此", XLocalizeFile.LoadData("only"));
         Assert.Equal((int)SystemLanguage.ChineseSimplified, PlayerPrefs.GetInt("xLocalize.language"));
     }
 
