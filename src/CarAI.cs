@@ -234,7 +234,7 @@ public class CarAI : CarBase
 		if( avgScore > 0 )
 		{
 			avgScore /= all.Length;
-			System.Collections.Generic.List<CarBase> avaliable = new List<CarBase>();
+			List<CarBase> avaliable = new List<CarBase>();
 			foreach( var car in all )
 			{
 				if( car == this || car.Score < avgScore )
@@ -242,7 +242,7 @@ public class CarAI : CarBase
 				
 				// Cars at or above average are listed repeatedly to weight the draw. Example:
 				// score 60, average 30, BiasHighScore 0.333 gives ceil(1 + 6.006) = 8 entries.
-				int repeat = (int)Mathf.CeilToInt(1f + car.Score / aiConfig.BiasHighScore / avgScore);
+				int repeat = Mathf.CeilToInt(1f + car.Score / aiConfig.BiasHighScore / avgScore);
 				for( int i = 0; i < repeat; i++ )
 				{
 					avaliable.Add(car);

@@ -30,7 +30,7 @@ public class CarShower : MonoBehaviour {
 			}
 			// Assumes each menu prefab carries a CarPlayer and an AutoRotate component; the index
 			// comes from PlayerCar, which is kept in 0..4.
-			currentCar = (Instantiate(CarsMenuPrefabs[d.PlayerCar].gameObject, Vector3.zero, Quaternion.identity) as GameObject).GetComponent<CarPlayer>();
+			currentCar = Instantiate(CarsMenuPrefabs[d.PlayerCar].gameObject, Vector3.zero, Quaternion.identity).GetComponent<CarPlayer>();
 			currentCar.transform.SetParent(showerHolder, false);
 			currentCar.GetComponent<AutoRotate>().Rot = rotCache;
         }

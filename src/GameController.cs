@@ -65,13 +65,13 @@ public class GameController : MonoBehaviour {
             var d = playerlist[i];
             CarBase c = null;
             if(d.type == GamePlayerDefine.GamePlayerType.AI) {
-                c = (Instantiate(carsAiPrefabs[d.PlayerCar].gameObject, carSpawnPoints[i].position, carSpawnPoints[i].rotation) as GameObject).GetComponent<CarAI>();
+                c = Instantiate(carsAiPrefabs[d.PlayerCar].gameObject, carSpawnPoints[i].position, carSpawnPoints[i].rotation).GetComponent<CarAI>();
                 (c as CarAI).AIConfig.SetPresetDifficulty(d.aiDifficulty);
                 // AI cars get -1; player cars keep their slot index as PlayerIndex.
                 c.PlayerIndex = -1;
             }
             else if(d.type == GamePlayerDefine.GamePlayerType.Player) {
-                c = (Instantiate(carsPlayerPrefabs[d.PlayerCar].gameObject, carSpawnPoints[i].position, carSpawnPoints[i].rotation) as GameObject).GetComponent<CarPlayer>();
+                c = Instantiate(carsPlayerPrefabs[d.PlayerCar].gameObject, carSpawnPoints[i].position, carSpawnPoints[i].rotation).GetComponent<CarPlayer>();
                 (c as CarPlayer).SetControlKeys(d.playerCtlL, d.playerCtlR, d.playerCtlRush);
                 c.PlayerIndex = i;
             }

@@ -34,9 +34,9 @@ public sealed class XGameObjectPool {
 		
 		if(ret == null) {
 			
-			ret = GameObject.Instantiate(candidate, pos, rot ?? Quaternion.identity) as GameObject;
+			ret = GameObject.Instantiate(candidate, pos, rot ?? Quaternion.identity);
 		} else {
-			Transform retTran = ret.transform as Transform;
+			Transform retTran = ret.transform;
 			retTran.position = pos;
 			retTran.rotation = rot ?? Quaternion.identity;
 		}
