@@ -38,7 +38,7 @@ public class GreenTool : MonoBehaviour {
     }
 
     void Start() {
-        if(Application.platform == RuntimePlatform.WebGLPlayer || Application.platform == RuntimePlatform.WebGLPlayer) {
+        if(Application.platform == RuntimePlatform.WebGLPlayer) {
             waiting = ShouldWaiting();
         }
         if(Waiting) {
