@@ -196,7 +196,7 @@ public class CarAI : CarBase
 	private CarBase FindTargetEasyToHit()
 	{
 		var all = CarBase.Cars;
-		float minScore = -9999;
+		float bestScore = -9999;
 		CarBase finded = null;
 
 		foreach( var car in all )
@@ -209,9 +209,9 @@ public class CarAI : CarBase
 			// cars behind count negative. The -9999 start lets almost any other car win.
 			float score = rate * Vector3.Dot( car.transform.forward , transform.forward ) + (1-rate) * Vector3.Dot(car.transform.position - transform.position, transform.forward);
 
-			if( score > minScore )
+			if( score > bestScore )
 			{
-				minScore = score;
+				bestScore = score;
 				finded = car;
 			}
 		}

@@ -173,9 +173,9 @@ public abstract class CarBase : MonoBehaviour
 				return;
 			}
 			
-			var styles = GetComponentsInChildren<MeshRenderer>(true);
-			foreach( var obj in styles ){
-				obj.material.color = colors[value];
+			var renderers = GetComponentsInChildren<MeshRenderer>(true);
+			foreach( var mr in renderers ){
+				mr.material.color = colors[value];
 			}
 			
 			color = value;
@@ -556,12 +556,12 @@ public abstract class CarBase : MonoBehaviour
 			while( ds > 0 )
 			{
 				// Splits the score into crystals worth at most 500; 1240 gives 500, 500 and 240.
-				int c = ds >= 500?500:ds;
+				int sparScore = ds >= 500?500:ds;
 				ds-=500;
 				
 				var spar = XGameObjectPool.Current.GrabFromPool( sparPrefab.gameObject , point , Quaternion.identity ).GetComponent<Spar>();
 				spar.Owner = this;
-				spar.Score = c;
+				spar.Score = sparScore;
 
 				spar.Bump();
 			}
@@ -688,12 +688,12 @@ public abstract class CarBase : MonoBehaviour
 					// 车辆爽飞条件：
 					//	1. 车大了，身高*（1 + 冲锋时间）/ 对方身高 / (1+冲撞时间）
 					float size = transform.localScale.y / targetCar.transform.localScale.y;
-					float bounusForSmallSize = Mathf.Clamp01(RushingTime / 2.8f);// 越久越容易飞起来
-					float bounusForBigSize = Mathf.Clamp01(size-1.0f);// 大小比例越大越容易飞起来
+					float bonusForRushingTime = Mathf.Clamp01(RushingTime / 2.8f);// 越久越容易飞起来
+					float bonusForBigSize = Mathf.Clamp01(size-1.0f);// 大小比例越大越容易飞起来
 					// The threshold falls with boost time (up to 0.5 after 2.8 s) and height ratio
 					// (up to 0.35 at twice as tall). Example: 1.4 s at equal size gives 0.85 -
 					// 0.25 = 0.6.
-					float minMagToFly = 0.85f - bounusForSmallSize * 0.5f - bounusForBigSize * 0.35f;
+					float minMagToFly = 0.85f - bonusForRushingTime * 0.5f - bonusForBigSize * 0.35f;
 
 					if( mag >= minMagToFly && size > 0.9f/* 自己没对方超级大只的情况才不会随便飞起来 */)
 					{
@@ -738,9 +738,9 @@ public abstract class CarBase : MonoBehaviour
 		if( coll.rigidbody != null )
 		{
 			// Any collision with another CarBase makes both cars lose control.
-			var rgd = coll.rigidbody.GetComponent<CarBase>();
-			if( rgd != null )
-				rgd.TriggerHitTimer();
+			var otherCar = coll.rigidbody.GetComponent<CarBase>();
+			if( otherCar != null )
+				otherCar.TriggerHitTimer();
 		}
 		OnHit( coll );
 		OnShowHitFx( coll.contacts[0].point , mag );

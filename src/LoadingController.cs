@@ -32,11 +32,11 @@ public class LoadingController : XLoadingBase {
         DelayActivate = AnimOut();
 
 		// green tool
-		string k = XLoadingBase.Scene;
+		string scene = XLoadingBase.Scene;
 		// Scene names like "level_3" or "level_12" (7 or 8 chars) get a zero-based index after
 		// "level_", so "level_3" reports 2; longer names are skipped.
-		if(k.Length >= 7 && k.Length <= 8) {
-			int i = int.Parse(k.Substring(6)) - 1;
+		if(scene.Length >= 7 && scene.Length <= 8) {
+			int i = int.Parse(scene.Substring(6)) - 1;
 			GreenTool.Current.Trigger("['enter_level'," + i + "]");
 		}
     }

@@ -50,12 +50,12 @@ public class PickupBonus : PickupBase {
 
         var position = this.transform.position + new Vector3(0, 0.5f, 0);
         while (ds > 0) {
-            int ds_ = ds >= 500 ? 500 : ds;
+            int sparScore = ds >= 500 ? 500 : ds;
             ds -= 500;
             var go = XGameObjectPool.Current.GrabFromPool(sparPrefab.gameObject, position, Quaternion.identity);
             Spar spar = go.GetComponent<Spar>();
             spar.Owner = target;
-            spar.Score = ds_;
+            spar.Score = sparScore;
             spar.Bump();
         }
 

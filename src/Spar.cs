@@ -102,11 +102,11 @@ public class Spar : MonoBehaviour {
         var crossDir = Vector3.Cross(forCross, Vector3.up);
 
         // The pull grows from 1x to 2.8x over the first 5s counted after MIN_FOLLOW_TIME.
-        float followMag_ = 1 + Mathf.Clamp01(followTimeCounter / 5) * 1.8f;
+        float timeMag = 1 + Mathf.Clamp01(followTimeCounter / 5) * 1.8f;
 
         // The sideways part makes spars spiral in toward the car rather than flying straight at
         // it.
-        rbd.AddForce((forCross + crossDir * sideMag).normalized * 60 * followMag * followMag_);
+        rbd.AddForce((forCross + crossDir * sideMag).normalized * 60 * followMag * timeMag);
 
         followTimer += dt;
 

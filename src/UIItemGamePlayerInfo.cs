@@ -64,14 +64,14 @@ public class UIItemGamePlayerInfo : MonoBehaviour {
         }
 
         // 更新计分板之类的东西
-        float dp_tar = (this.target.PowerProgress - this.progressFollower) * 0.1f;
+        float progressStep = (this.target.PowerProgress - this.progressFollower) * 0.1f;
         // Eases toward the target by 10% each frame, then snaps once the step is under 0.01 so it
         // actually arrives.
-        if (dp_tar > -0.01f && dp_tar < 0.01f) {
+        if (progressStep > -0.01f && progressStep < 0.01f) {
             // 不持续更新了
-            dp_tar = this.target.PowerProgress - this.progressFollower;
+            progressStep = this.target.PowerProgress - this.progressFollower;
         }
-        progressFollower += dp_tar;
+        progressFollower += progressStep;
         // Keeps the bar width between empty and the full track width.
         progressFollower = Mathf.Clamp01(progressFollower);
 

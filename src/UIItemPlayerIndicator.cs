@@ -48,12 +48,12 @@ public class UIItemPlayerIndicator : MonoBehaviour {
             return;
         }
 
-        var v3 = Camera.main.WorldToScreenPoint(target.transform.position + offset);
+        var screenPos = Camera.main.WorldToScreenPoint(target.transform.position + offset);
         Vector2 anchorPos;
         // A null camera is passed, which is what a Screen Space Overlay canvas needs.
         RectTransformUtility.ScreenPointToLocalPointInRectangle(
             anchor.parent as RectTransform,
-            new Vector2(v3.x, v3.y), null, out anchorPos);
+            new Vector2(screenPos.x, screenPos.y), null, out anchorPos);
         anchor.anchoredPosition = anchorPos;
 
         color.color = target.CarColor;

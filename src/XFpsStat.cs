@@ -123,21 +123,21 @@ public class XFpsStat : MonoBehaviour {
 	
 	void UpdateFps () {
 		
-		float cachedTimeInMiliSecs = Time.realtimeSinceStartup;
-		float deltaTime = cachedTimeInMiliSecs - lastUpdateTimeCache;
+		float realTime = Time.realtimeSinceStartup;
+		float deltaTime = realTime - lastUpdateTimeCache;
 		
 		// Per-frame rate from real time, so timeScale has no effect. For example, 0.02 s gives 50,
 		// and the first frame after a pause gives 0.
-		int _fps = Mathf.FloorToInt(deltaTime > 0 ? (1/ (cachedTimeInMiliSecs - lastUpdateTimeCache) )
+		int fps = Mathf.FloorToInt(deltaTime > 0 ? (1/ (realTime - lastUpdateTimeCache) )
 		                         : 0);
 		
 		// Keeps at most samples entries by dropping the oldest.
 		if(fpsList.Count >= samples)
 			fpsList.RemoveAt(0);
 		
-		fpsList.Add(_fps);
+		fpsList.Add(fps);
 		
-		lastUpdateTimeCache = cachedTimeInMiliSecs;
+		lastUpdateTimeCache = realTime;
 	}
 	
 	float GetSmoothFPS () {

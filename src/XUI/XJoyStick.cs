@@ -59,24 +59,24 @@ namespace XUI
             //由于stick是相对于touchPad的本地坐标系，因此要改变坐标
             //只需给当,当然要受内切圆半径约束的
             //其实inner touch pad必须比outer touchpad要大才行的。。
-            float co = radiusScale * (Mathf.Min(touchPad.sizeDelta.x, touchPad.sizeDelta.y) / 2);
-            // The limit co is radiusScale times half the pad's smaller side; a 200×300 pad with
-            // 0.5 gives co = 50.
+            float radius = radiusScale * (Mathf.Min(touchPad.sizeDelta.x, touchPad.sizeDelta.y) / 2);
+            // The limit radius is radiusScale times half the pad's smaller side; a 200×300 pad with
+            // 0.5 gives radius = 50.
             Vector2 pos = GetRectTransformPos(data);
 
             // Outside the circle the axis is a unit vector and the stick is clamped to the rim;
-            // inside, the axis scales linearly, e.g. pos (25,0) with co 50 gives (0.5,0).
-            if (pos.magnitude > co)
+            // inside, the axis scales linearly, e.g. pos (25,0) with radius 50 gives (0.5,0).
+            if (pos.magnitude > radius)
             {
                 //保证轨迹从原点作为起始点，并且是单位向量，才能作为摇杆的轴
                 axis = pos.normalized;
                 //将位置换算成这个原点为起始点的单位向量(围绕原点)，并乘以co得到在圆上的点
-                pos = axis * co;
+                pos = axis * radius;
             }
             else
             {
                 //如果真的某个轴是0，那就不用考虑约束条件了
-                axis = pos / co;
+                axis = pos / radius;
             }
             // 设置stick位置
             stick.anchoredPosition = pos;
