@@ -137,8 +137,7 @@ public abstract class PickupBase : MonoBehaviour {
 
 
     void Update() {
-        float dt = Time.deltaTime;
-        UpdateAnim(dt);
+        UpdateAnim(Time.deltaTime);
     }
 
     /// <summary>

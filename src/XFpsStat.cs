@@ -128,7 +128,7 @@ public class XFpsStat : MonoBehaviour {
 		
 		// Per-frame rate from real time, so timeScale has no effect. For example, 0.02 s gives 50,
 		// and the first frame after a pause gives 0.
-		int fps = Mathf.FloorToInt(deltaTime > 0 ? (1/ (realTime - lastUpdateTimeCache) )
+		int fps = Mathf.FloorToInt(deltaTime > 0 ? (1/ deltaTime)
 		                         : 0);
 		
 		// Keeps at most samples entries by dropping the oldest.

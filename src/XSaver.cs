@@ -66,8 +66,7 @@ public abstract class XSaver
     {
         if (data.ContainsKey(id))
         {
-            double? re;
-            re = data[id].AsDouble;
+            double? re = data[id].AsDouble;
             return re.HasValue ? re.Value : defaultValue;
         }
         else
@@ -87,8 +86,7 @@ public abstract class XSaver
     {
         if (data.ContainsKey(id))
         {
-            float? re;
-            re = data[id].AsFloat;
+            float? re = data[id].AsFloat;
             return re.HasValue ? re.Value : defaultValue;
         }
         else
@@ -108,8 +106,7 @@ public abstract class XSaver
     {
         if (data.ContainsKey(id))
         {
-            int? re;
-            re = data[id].AsInt;
+            int? re = data[id].AsInt;
             return re.HasValue ? re.Value : defaultValue;
         }
         else
